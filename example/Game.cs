@@ -29,10 +29,11 @@ public class Game
         EngineLoop.Frame();
     }
 
-    // Runs frames until Gameplay is open.
+    // Runs frames until Gameplay is open and has run its first frame.
     public void StartUp()
     {
         for (int i = 0; i < 500 && SceneManager.activeScene != "Gameplay"; i++) EngineLoop.Frame();
+        EngineLoop.Frame();
     }
 
     // Runs one command and returns what it printed.

@@ -43,8 +43,7 @@ namespace UnityEngine
         static HashSet<(BoxCollider2D, BoxCollider2D)> touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
         static List<BoxCollider2D> Colliders(int layerMask) => EngineLoop.objects
-            .Where(g => g.activeInHierarchy && (layerMask & 1 << g.layer) != 0)
-            .SelectMany(g => g.GetComponents<BoxCollider2D>()).Where(c => c.enabled).ToList();
+            .Where(g => (layerMask & 1 << g.layer) != 0).SelectMany(g => g.GetComponents<BoxCollider2D>()).Where(Live).ToList();
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
             => Colliders(-1).Where(c => c.Distance(point) <= radius).ToArray();
@@ -67,13 +66,15 @@ namespace UnityEngine
             foreach (BoxCollider2D a in all.Where(c => c.GetComponent<Rigidbody2D>() != null))
                 foreach (BoxCollider2D b in all)
                     if (a.gameObject != b.gameObject && !now.Contains((b, a)) && a.Overlaps(b)) now.Add((a, b));
+            // A collider disabled or deactivated by an earlier call of this step gets no more calls.
             foreach (var (a, b) in now.ToList())
-                if (!touching.Contains((a, b)) && !touching.Contains((b, a)))
+                if (!touching.Contains((a, b)) && !touching.Contains((b, a)) && Live(a) && Live(b))
                 {
                     a.gameObject.SendMessage("OnTriggerEnter2D", b);
                     b.gameObject.SendMessage("OnTriggerEnter2D", a);
                 }
             touching = now;
         }
+        static bool Live(BoxCollider2D c) => c.enabled && c.gameObject.activeInHierarchy;
     }
 }
