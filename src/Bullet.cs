@@ -136,9 +136,9 @@ public class Bullet : MonoBehaviour
             {
                 if (levelLevel < 60)
                 {
-                    // Level-100 splash grows only from 40% toward 41% as the stage level goes from
-                    // 0 to 60, then uses full damage from 60 on.
-                    boom.defaultBoom((int)(dame * (0.4f + 0.01f * levelLevel /60f) * (1 + plusDameArtofact)), 1.5f);
+                    // Level-100 splash grows from 40% by 1% a stage level, so it meets full damage
+                    // at stage level 60 and stays full from there on.
+                    boom.defaultBoom((int)(dame * (0.4f + 0.01f * levelLevel) * (1 + plusDameArtofact)), 1.5f);
                 }
                 else
                 {

@@ -299,10 +299,8 @@ public class UIController : MonoBehaviour {
 		g.SetActive(true);
 	}
 	public void share() {
-		// These paths stop one level higher than the ones dead() writes to, so the Text read here
-		// is a different node from the one holding the score values.
-		string score = deadPanel.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text ;
-		string bestScore = deadPanel.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<Text>().text;
+		string score = deadPanel.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>().text ;
+		string bestScore = deadPanel.transform.GetChild(0).GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>().text;
 		deadPanel.SetActive(false);
 		sharePanel.transform.GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>().text = bestScore;
 		sharePanel.transform.GetChild(0).GetChild(3).GetChild(0).GetComponent<Text>().text = score;
