@@ -102,7 +102,7 @@ public class Game
             foreach (MethodInfo m in script.GetType().GetMethods().Where(m => m.Name == method && m.GetParameters().Length == args.Length))
             {
                 try { m.Invoke(script, m.GetParameters().Select((p, i) => Argument(p.ParameterType, args[i])).ToArray()); }
-                catch (TargetInvocationException e) { Console.WriteLine("[exception] " + e.InnerException.GetType().Name + ": " + e.InnerException.Message); }
+                catch (TargetInvocationException e) { EngineLoop.Report(e.InnerException); }
                 return;
             }
         Console.WriteLine("no method " + method + " with " + args.Length + " arguments on " + target.name);

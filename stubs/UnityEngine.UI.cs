@@ -58,6 +58,8 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string name) => next = name;
         public static AsyncOperation LoadSceneAsync(string name) => loading = new AsyncOperation { scene = name };
 
+        internal static void Forget() => (next, loading) = (null, null);
+
         internal static void EndOfFrame()
         {
             if (loading != null)

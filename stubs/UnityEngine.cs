@@ -207,6 +207,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             PlayerPrefs.DeleteAll();
             LormeTix.Bridge.BridgeController.instance = new LormeTix.Bridge.BridgeController();
+            SceneManager.Forget();
             paused = false;
         }
 
@@ -265,7 +266,7 @@ namespace UnityEngine
             try { info?.Invoke(m, args); }
             catch (TargetInvocationException e) { Report(e.InnerException); }
         }
-        internal static void Report(Exception e) => Console.WriteLine("[exception] " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim());
+        public static void Report(Exception e) => Console.WriteLine("[exception] " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n')[0].Trim());
 
         // Awake for every component under g that is active and not yet awake, unless a scene is being built.
         internal static void Awake(GameObject g)
