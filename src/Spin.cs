@@ -165,11 +165,11 @@ public class Spin : MonoBehaviour {
         // The random highlight can repeat the previous child; j still tracks it so the next step
         // clears it.
         int m =Random.Range(0,100)%roll.childCount;
+        roll.GetChild(j).GetChild(0).gameObject.SetActive(false);
+        roll.GetChild(j).GetChild(2).localScale = new Vector3(1,1,1);
         roll.GetChild(m).GetChild(0).gameObject.SetActive(true);
         SoundController.instance.turnOnMusic(14);
         roll.GetChild(m).GetChild(2).localScale = new Vector3(1.2f,1.2f,1);
-        roll.GetChild(j).GetChild(0).gameObject.SetActive(false);
-        roll.GetChild(j).GetChild(2).localScale = new Vector3(1,1,1);
         // j carries the last highlighted child into the next step, so the prize step can turn it
         // off.
         j = m;

@@ -41,10 +41,10 @@ public class UIController : MonoBehaviour {
 		setMusic(1);
 	}
 	void Update() {
-		// R restarts the run and D wipes every PlayerPrefs entry. Both work in any build.
+		// R restarts the run in any build; D wipes every PlayerPrefs entry in a development build only.
 		if (Input.GetKeyDown(KeyCode.R)) {
 			reset();
-		} else if (Input.GetKeyDown(KeyCode.D)) {
+		} else if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.D)) {
 			PlayerPrefs.DeleteAll();
 			PlayerPrefs.Save();
 		}
@@ -236,7 +236,7 @@ public class UIController : MonoBehaviour {
 			transformBottomRight.GetChild(0).GetChild(0).gameObject.SetActive(true);
 		}
 		transformBottomRight.GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>().text = i + "";
-		transformBottomRight.GetChild(0).GetChild(1).GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Sprites\\Heros\\heroCoinBuy")[j];
+		transformBottomRight.GetChild(0).GetChild(1).GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("Sprites/Heros/heroCoinBuy")[j];
 	}
 	public void setTicket() {
 		ticketNumber.text = "" + SaveGame.instance.getKey(StaticVar.keySaveGame[11],0);
@@ -409,16 +409,16 @@ public class UIController : MonoBehaviour {
 		iTween.ShakePosition(g, iTween.Hash("x", 0.2f, "time", 0.2f, "easetype", iTween.EaseType.linear));
 	}
 	public void ShakeRotation(GameObject g, Vector2 amount) {
-		iTween.ShakePosition(g, iTween.Hash("amount", amount, "time", 0.2f, "easetype", iTween.EaseType.linear));
+		iTween.ShakePosition(g, iTween.Hash("amount", (Vector3)amount, "time", 0.2f, "easetype", iTween.EaseType.linear));
 	}
 	public void ShakeRotation(GameObject g, Vector2 amount, float time) {
-		iTween.ShakePosition(g, iTween.Hash("amount", amount, "time", time, "easetype", iTween.EaseType.linear));
+		iTween.ShakePosition(g, iTween.Hash("amount", (Vector3)amount, "time", time, "easetype", iTween.EaseType.linear));
 	}
 	public void ShakePosition(GameObject g) {
 		iTween.ShakePosition(g, iTween.Hash("x", 0.2f, "time", 0.2f, "easetype", iTween.EaseType.linear));
 	}
 	public void ShakePosition(GameObject g, Vector2 amount) {
-		iTween.ShakePosition(g, iTween.Hash("amount", amount, "time", 0.2f, "easetype", iTween.EaseType.linear));
+		iTween.ShakePosition(g, iTween.Hash("amount", (Vector3)amount, "time", 0.2f, "easetype", iTween.EaseType.linear));
 	}
 	public void ShakePosition(GameObject g, Vector2 amount, float time) {
 		iTween.ShakePosition(g, iTween.Hash("amount", (Vector3)amount, "time", time, "easetype", iTween.EaseType.linear));

@@ -365,6 +365,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
+        // True as in the editor or a development build; a host sets it false to run as a shipped build.
+        public static bool isDebugBuild = true;
     }
 
     public static class Application
@@ -521,10 +523,12 @@ namespace UnityEngine
     {
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
         // Cuts a sheet of square cells in one row (the height is the cell's size) into a Sprite a cell.
+        // The path is '/'-separated; a path that names no sheet loads nothing.
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            path = path.Replace('\\', '/');
-            byte[] png = File.ReadAllBytes(Path.Combine(root, path + ".png"));
+            string file = Path.Combine(root, path + ".png");
+            if (!File.Exists(file)) return new T[0];
+            byte[] png = File.ReadAllBytes(file);
             int width = BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)), height = BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20));
             return Enumerable.Range(0, width / height).Select(i => (T)(Object)new Sprite { name = Path.GetFileName(path) + "_" + i }).ToArray();
         }

@@ -28,7 +28,7 @@ public class iTween : MonoBehaviour
         iTween tween = target.AddComponent<iTween>();
         tween.kind = kind;
         tween.from = from;
-        tween.to = to is Vector2 v ? v : (Vector3)to;
+        tween.to = (Vector3)to;
         tween.time = System.Convert.ToSingle(args["time"] ?? 1f);
         tween.ease = (EaseType)(args["easetype"] ?? EaseType.linear);
     }

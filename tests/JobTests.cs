@@ -29,6 +29,7 @@ public class JobTests
         Assert.Equal("10/10", Play.Text(shown, "LifeText"));
         Assert.Equal("200", Play.Text(shown, "BuyPrice"));
         Assert.Equal(2, PlayerPrefs.GetInt("groupCardMax"));
+        Assert.Equal("heroCoinBuy_1", GameObject.Find("BuyHero").GetComponent<Image>().sprite.name);
     }
 
     [Fact]
@@ -143,6 +144,9 @@ public class JobTests
         Assert.Equal(0, Play.Saved(6));
         Assert.Equal(1, PlayerPrefs.GetInt("dailyRestart"));
         Assert.Equal("50", Play.Text(game.Do("show Hud"), "diamondText"));
+        Debug.isDebugBuild = false;
+        try { game.Do("key D"); } finally { Debug.isDebugBuild = true; }
+        Assert.Equal(50, Play.Saved(1));
         game.Do("key D");
         Assert.Equal(-1, Play.Saved(1));
     }
