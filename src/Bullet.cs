@@ -100,10 +100,7 @@ public class Bullet : MonoBehaviour
     {
         try
         {
-            System.DateTime d = System.DateTime.Now;
-            long timeNow = d.Ticks;
-            System.DateTime d1 = new System.DateTime(1970, 1, 1);
-            return timeNow - d1.Ticks;
+            return System.DateTime.Now.Ticks - new System.DateTime(1970, 1, 1).Ticks;
         }
         catch
         {
@@ -161,7 +158,7 @@ public class Bullet : MonoBehaviour
 
                 GameObject bloodGameobject = Instantiate(PrefapList.instance.bloodListPrefaps[0],
                     new Vector3(positionChild.x, positionChild.y - 0.1f, -2f),
-                    Quaternion.identity) as GameObject;
+                    Quaternion.identity);
                 // Parented to the enemy so the blood effect moves with it.
                 bloodGameobject.transform.parent = other.transform;
             }
@@ -174,7 +171,7 @@ public class Bullet : MonoBehaviour
 
                 GameObject bloodGameobject = Instantiate(PrefapList.instance.bloodListPrefaps[0],
                     new Vector3(positionChild.x, positionChild.y - 0.1f, -2f), 
-                    Quaternion.identity) as GameObject;
+                    Quaternion.identity);
                 bloodGameobject.transform.parent = other.transform;
             }
             

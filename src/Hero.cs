@@ -111,8 +111,7 @@ public class Hero : MonoBehaviour
     }
     void shoot()
     {
-        Collider2D[] colliders = new Collider2D[0];
-        colliders = Physics2D.OverlapCircleAll(transform.position, 50f);
+        Physics2D.OverlapCircleAll(transform.position, 50f);
         
         // Zero-length circle cast is used as an overlap test limited to the enemy layer.
         RaycastHit2D[] raycastHit2D = Physics2D.CircleCastAll(transform.position, distance, new Vector2(0, 0), 0, GameplayController.instance.layerEnemy);

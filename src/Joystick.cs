@@ -214,14 +214,12 @@ public class Joystick : MonoBehaviour
     }
     public GameObject rayCast(Vector3 vec, string tag, string name)
     {
-        Collider2D[] objdetect;
-        objdetect = new Collider2D[0];
         // Only the raycast result is used here.
-        Physics2D.OverlapCircleAll((Vector2)vec, 50);
+        Physics2D.OverlapCircleAll(vec, 50);
         RaycastHit2D[] obj2;
         // A zero-direction raycast works as a point test and returns every collider under the
         // touch.
-        obj2 = Physics2D.RaycastAll((Vector2)vec, new Vector2(0, 0), 1000);
+        obj2 = Physics2D.RaycastAll(vec, new Vector2(0, 0), 1000);
         foreach (RaycastHit2D item in obj2)
         {
             if (item.collider.tag == tag)
@@ -249,11 +247,9 @@ public class Joystick : MonoBehaviour
     /// </summary>
     public GameObject rayCast(Vector3 vec,float distance)
     {
-        Collider2D[] objdetect;
-        objdetect = new Collider2D[0];
-        Physics2D.OverlapCircleAll((Vector2)vec, 50);
+        Physics2D.OverlapCircleAll(vec, 50);
         RaycastHit2D[] obj2;
-        obj2 = Physics2D.CircleCastAll((Vector2)vec, distance, new Vector2(0, 0));
+        obj2 = Physics2D.CircleCastAll(vec, distance, new Vector2(0, 0));
 
         foreach (RaycastHit2D item in obj2)
         {

@@ -159,8 +159,7 @@ public class Spin : MonoBehaviour {
     public IEnumerator countSpin(int i,int j, int l){
         // The step delay is fixed at 2 * 0.05 = 0.1 seconds, so the random phase runs at constant
         // speed whatever i is.
-        float k = 100/(float)i;
-        k=2;
+        float k = 2;
         yield return new WaitForSeconds(k * 0.05f);
         // The random highlight can repeat the previous child; j still tracks it so the next step
         // clears it.
