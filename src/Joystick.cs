@@ -144,37 +144,37 @@ public class Joystick : MonoBehaviour
                                     // 100, so a level of 103 uses VIP index 3.
                                     if (card1.level < 15)
                                     {
-                                        GameObject HeroPefap = Instantiate(PrefapList.instance.heroListPrefaps[card1.level], GameplayController.instance.transformHeroList.GetChild(i));
-                                        HeroPefap.transform.localScale = new Vector3(2, 2, 1);
-                                        Hero herodata = HeroPefap.GetComponent<Hero>();
+                                        GameObject heroObject = Instantiate(PrefapList.instance.heroListPrefaps[card1.level], GameplayController.instance.transformHeroList.GetChild(i));
+                                        heroObject.transform.localScale = new Vector3(2, 2, 1);
+                                        Hero hero = heroObject.GetComponent<Hero>();
                                         HeroData heroData = DontDestroyOnload.instance.listHero[card1.level];
                                         // Hero lifetime is scaled by the tower bonus and attack
                                         // speed, then truncated: 10 * (1 + 0.5) * 1 gives 15.
-                                        herodata.loadHero("Hero_" + heroData.Level, heroData.Level, (int)(heroData.LifeTime * (1+GameplayController.instance.plusBulletTower) * GameplayController.instance.speedAttack), heroData.Dame, heroData.SpeedAttack, GameplayController.instance.transformHeroList.GetChild(i).position, heroData.Distance);
+                                        hero.loadHero("Hero_" + heroData.Level, heroData.Level, (int)(heroData.LifeTime * (1+GameplayController.instance.plusBulletTower) * GameplayController.instance.speedAttack), heroData.Dame, heroData.SpeedAttack, GameplayController.instance.transformHeroList.GetChild(i).position, heroData.Distance);
 
 
                                         GameplayController.instance.delCard(card1.name);
                                         cardChoose = null;
                                         ishold = false;
 
-                                        HeroPefap.transform.localPosition = new Vector3(0, 0, 0);
+                                        heroObject.transform.localPosition = new Vector3(0, 0, 0);
 
                                         GameplayController.instance.setTutorial(3);
                                     }
                                     else
                                     {
-                                        GameObject HeroPefap = Instantiate(PrefapList.instance.heroVipListPrefaps[card1.level - 100], GameplayController.instance.transformHeroList.GetChild(i));
-                                        HeroPefap.transform.localScale = new Vector3(2, 2, 1);
-                                        Hero herodata = HeroPefap.GetComponent<Hero>();
+                                        GameObject heroObject = Instantiate(PrefapList.instance.heroVipListPrefaps[card1.level - 100], GameplayController.instance.transformHeroList.GetChild(i));
+                                        heroObject.transform.localScale = new Vector3(2, 2, 1);
+                                        Hero hero = heroObject.GetComponent<Hero>();
                                         Hero heroData = StaticVar.getHeroVip(card1.level - 100);
-                                        herodata.loadHero("HeroVip_" + heroData.Level, heroData.Level, (int)(heroData.LifeTime * (1+GameplayController.instance.plusBulletTower) * GameplayController.instance.speedAttack), heroData.Dame, heroData.SpeedAttack, GameplayController.instance.transformHeroList.GetChild(i).position, heroData.Distance);
+                                        hero.loadHero("HeroVip_" + heroData.Level, heroData.Level, (int)(heroData.LifeTime * (1+GameplayController.instance.plusBulletTower) * GameplayController.instance.speedAttack), heroData.Dame, heroData.SpeedAttack, GameplayController.instance.transformHeroList.GetChild(i).position, heroData.Distance);
 
 
                                         GameplayController.instance.delCard(card1.name);
                                         cardChoose = null;
                                         ishold = false;
 
-                                        HeroPefap.transform.localPosition = new Vector3(0, 0, 0);
+                                        heroObject.transform.localPosition = new Vector3(0, 0, 0);
                                     }
                                     
                                     // Returns at once, so the shared reset below does not run
@@ -216,11 +216,11 @@ public class Joystick : MonoBehaviour
     {
         // Only the raycast result is used here.
         Physics2D.OverlapCircleAll(vec, 50);
-        RaycastHit2D[] obj2;
+        RaycastHit2D[] hits;
         // A zero-direction raycast works as a point test and returns every collider under the
         // touch.
-        obj2 = Physics2D.RaycastAll(vec, new Vector2(0, 0), 1000);
-        foreach (RaycastHit2D item in obj2)
+        hits = Physics2D.RaycastAll(vec, new Vector2(0, 0), 1000);
+        foreach (RaycastHit2D item in hits)
         {
             if (item.collider.tag == tag)
             {
@@ -248,10 +248,10 @@ public class Joystick : MonoBehaviour
     public GameObject rayCast(Vector3 vec,float distance)
     {
         Physics2D.OverlapCircleAll(vec, 50);
-        RaycastHit2D[] obj2;
-        obj2 = Physics2D.CircleCastAll(vec, distance, new Vector2(0, 0));
+        RaycastHit2D[] hits;
+        hits = Physics2D.CircleCastAll(vec, distance, new Vector2(0, 0));
 
-        foreach (RaycastHit2D item in obj2)
+        foreach (RaycastHit2D item in hits)
         {
             // Comparing names stops the dragged card from matching itself.
             if (item.collider.tag == "Card" && cardChoose.name != item.collider.name)
@@ -266,14 +266,14 @@ public class Joystick : MonoBehaviour
                 }
             }
         }
-        foreach (RaycastHit2D item in obj2)
+        foreach (RaycastHit2D item in hits)
         {
             if (item.collider.tag == "Fight" && cardChoose.name != item.collider.name)
             {
                 return item.collider.gameObject;
             }
         }
-        foreach (RaycastHit2D item in obj2)
+        foreach (RaycastHit2D item in hits)
         {
             if (item.collider.tag == "CardPoint" && cardChoose.name != item.collider.name && (!GameplayController.instance.checkCardList(item.collider.name)))
             {

@@ -137,12 +137,12 @@ public class UIController : MonoBehaviour {
 		setPlusTower();
 	}
 	public void setPlusTower() {
-		int temp = 3;
+		int percentPerLevel = 3;
 		// Each upgrade level adds 3 percent; for example level 4 shows "+12%". Keys 20, 21 and 22
 		// are damage, attack speed and bullets, in the same order as the profile rows below.
-		speedAttackText.text = "+" + (temp * SaveGame.instance.getKey(StaticVar.keySaveGame[21], 0)) + "%";
-		dameText.text = "+" + (temp * SaveGame.instance.getKey(StaticVar.keySaveGame[20], 0)) + "%";
-		bulletsText.text = "+" + (temp * SaveGame.instance.getKey(StaticVar.keySaveGame[22], 0)) + "%";
+		speedAttackText.text = "+" + (percentPerLevel * SaveGame.instance.getKey(StaticVar.keySaveGame[21], 0)) + "%";
+		dameText.text = "+" + (percentPerLevel * SaveGame.instance.getKey(StaticVar.keySaveGame[20], 0)) + "%";
+		bulletsText.text = "+" + (percentPerLevel * SaveGame.instance.getKey(StaticVar.keySaveGame[22], 0)) + "%";
 		//upgrade tower
 		transformProfilesPanel.GetChild(0).GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>().text = "Level: " + SaveGame.instance.getKey(StaticVar.keySaveGame[20], 0);
 		transformProfilesPanel.GetChild(0).GetChild(0).GetChild(2).GetChild(0).GetComponent<Text>().text = "Level: " + SaveGame.instance.getKey(StaticVar.keySaveGame[21], 0);
