@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The rules, branches and refusals that the jobs rest on.
+// The rules, branches and refusals that the features rest on.
 public class CardRules
 {
     [Fact]

@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of the game, as a user plays it.
-public class JobTests
+// One test a feature of the game, as a user plays it.
+public class FeatureTests
 {
     [Fact]
     public void LoadingFillsItsBarThenOpensGameplay()
